@@ -53,14 +53,14 @@ public abstract class Card : MonoBehaviour, IDebuff, IPointerUpHandler, IPointer
 
     protected void ResetSkillState(Phase phase)
     {
-        if(phase != Phase.DrawCard)
+        if(phase != Phase.Draw)
             return;
         doneUsingSkill = false;
     }
     
     protected void ReduceBuffOrDebuff(Phase phase)
     {
-        if(phase != Phase.DrawCard)
+        if(phase != Phase.Draw)
             return;
         
         foreach (var debuff in cardData.cardDebuffList)
@@ -108,8 +108,8 @@ public abstract class Card : MonoBehaviour, IDebuff, IPointerUpHandler, IPointer
                 SpellCard battleSpellCard = this as SpellCard; //Spell card
                 if (battleSpellCard != null)
                 {
-                    // In battle, only Throw and Special spells may glow.
-                    if (battleSpellCard.cardData.spellType == SpellType.Throw || battleSpellCard.cardData.spellType == SpellType.Special)
+                    // In battle, only Burst and Special spells may glow.
+                    if (battleSpellCard.cardData.spellType == SpellType.Burst || battleSpellCard.cardData.spellType == SpellType.Special)
                     {
                         if (battleSpellCard.PassCondition() && FreeFromDebuff()) //Card is free and available cmd; //Can play
                         {
@@ -121,7 +121,7 @@ public abstract class Card : MonoBehaviour, IDebuff, IPointerUpHandler, IPointer
             case Phase.Setup:
                 SpellCard setupSpellCard = this as SpellCard; //Spell card
                 if (setupSpellCard != null)
-                    if (setupSpellCard.cardData.spellType != SpellType.Throw) //Throw Card //The only way to use it
+                    if (setupSpellCard.cardData.spellType != SpellType.Burst) //Burst Card //The only way to use it
                     {
                         if(setupSpellCard.PassCondition() && FreeFromDebuff()) //Card is free and available cmd; //Can play
                             slot.cardVisual.CardSprite().ShowGlow();
@@ -288,7 +288,7 @@ public abstract class Card : MonoBehaviour, IDebuff, IPointerUpHandler, IPointer
             if (!HealthManager.Instance.playerHealth.canPlaySpell)
                 return false;
 
-            if (scCard.cardData.spellType == SpellType.Throw)
+            if (scCard.cardData.spellType == SpellType.Burst)
             {
                 if (!PassCondition())
                 {

@@ -28,7 +28,7 @@ public class CardDetailSymbol : MonoBehaviour, IPointerMoveHandler
     /// Only the field for the given kind is stored; the other keeps its earlier value but is not
     /// read, because isSpellCard picks which one the popup uses.
     /// </summary>
-    public void SetSymbol(bool isSpell, Trait trait, SpellType spellType)
+    public void SetSymbol(bool isSpell, Trait trait, SpellType spellType = default)
     {
         isSpellCard = isSpell;
 

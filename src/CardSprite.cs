@@ -4,7 +4,7 @@ using UnityEngine.Rendering;
 using TMPro;
 using System.Collections;
 using EditorAttributes;
-using static Cards;
+using Cards;
 
 
 

@@ -1,7 +1,5 @@
-using Audio;
 using DG.Tweening;
 using EditorAttributes;
-using Lean.Pool;
 using UnityEngine;
 
 /// <summary>

@@ -53,8 +53,8 @@ public class CombatManager : MonoBehaviour
 
     private void SetCombatState(Phase phase)
     {
-        // Each Main1 phase starts both sides in Defense.
-        if (phase != Phase.Main1) return;
+        // Each Setup phase starts both sides in Defense.
+        if (phase != Phase.Setup) return;
 
         SetDefenseState_Player();
         SetDefenseState_Opponent();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Lean.Pool;
 using Cards;
 public class Graveyard : MonoBehaviour
 {

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using DG.Tweening;
 using EditorAttributes;
 using UnityEngine.Events;
-using static Cards;
+using Cards;
 using System.Collections;
 
 [DefaultExecutionOrder(1)]
@@ -480,9 +480,7 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
     public void ResetToHand_FromServer()
     {
         parent.SetParent(CardHolderManager.Instance.opponentHand.transform);
-        // The sibling index is taken from the player's hand child count, while the parent set just
-        // above is the opponent hand.
-        parent.SetSiblingIndex(CardHolderManager.Instance.playerHand.transform.childCount - 2);
+        parent.SetSiblingIndex(CardHolderManager.Instance.opponentHand.transform.childCount - 2);
         cardVisual.inHand = true;
 
         cardVisual.transform.DOScale(1.35f, .25f).SetEase(Ease.OutBack);

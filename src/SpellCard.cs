@@ -141,6 +141,11 @@ public abstract class SpellCard : Card
         cardData.cardDebuffList.Add(newDebuff);
     }
 
+    public override void AddBuff(Buff buff)
+    {
+        buffs.Add(buff);
+    }
+
     private async void ReduceRemainingRound(Phase phase)
     {
         // Only the default phase value counts as a round boundary.

@@ -19,6 +19,10 @@ public class TrieuLucTinh : SpellCard, ITarget {
         target = new List<Card>(1);
     }
     public void StartChoosingTarget() {
+        // Runs on both sides when dropped; only the owner chooses, the other side gets it mirrored.
+        if (!cardData.isPlayer) return;
+        SkillPopupCanvas.Instance.canChooseTarget = true;
+        SkillPopupCanvas.Instance.ShowNormal(this, cardData.showConfirmButton, cardData.showCancelButton);
     }
 
     /// <summary>
@@ -32,6 +36,7 @@ public class TrieuLucTinh : SpellCard, ITarget {
     }
 
     public void ClientRPC_ChooseTarget(Card card) {
+        target.Add(card);
     }
 
     public bool IsTargetValid(Card card) {
@@ -39,7 +44,7 @@ public class TrieuLucTinh : SpellCard, ITarget {
     }
 
     protected override bool PassCondition() {
-        return new List<HeroCard>().Find(t => !t.slot.GetCombatState());
+        return GameManager.Instance.opponentCardManager.heroCards.Find(t => !t.slot.GetCombatState());
     }
 
     public override async Task PerformEffect() {

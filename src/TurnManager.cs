@@ -177,8 +177,7 @@ public class TurnManager : MonoBehaviour
                 // PreCombat.
                 if (askPlayerIfWantToUseAbilityOnce)
                 {
-                    // The task is discarded, so its failure does not reach this method.
-                    _ = CombatManager.Instance.GetPlayerHeroCard().HandleEventsInSpellPhase();
+                    CombatManager.Instance.GetPlayerHeroCard().HandleEventsInSpellPhase();
                     askPlayerIfWantToUseAbilityOnce = false;
                 }
                 
@@ -213,20 +212,20 @@ public class TurnManager : MonoBehaviour
     }
 
     /// <summary>
-    /// isSpecialCase allows any card in any phase; otherwise heroes go in NumberCard, Battle spells
+    /// isSpecialCase allows any card in any phase; otherwise number cards go in NumberCard, Burst spells
     /// in Battle, and Setup, Continuous and Counter spells in Setup.
     /// </summary>
     public bool IsRightPhaseToPlayThisCard(Cards.CardData cardData)
     {
         if (GameManager.Instance.isSpecialCase) return true;
         
-        if (cardData.cardType == Cards.TypeOfCard.Hero && currentPhase == Phase.NumberCard)
+        if (cardData.cardType == Cards.TypeOfCard.Num && currentPhase == Phase.NumberCard)
         {
             return true;
         }
         else if(cardData.cardType == Cards.TypeOfCard.Spell)
         {
-            if (cardData.spellType == Cards.SpellType.Battle)
+            if (cardData.spellType == Cards.SpellType.Burst)
             {
                 if (currentPhase == Phase.Battle) return true;
             }
