@@ -1,5 +1,6 @@
 /// <summary>
-/// Burst spell ("Quăng"): its owner discards one other card from hand through DiscardManager.
+/// Setup spell ("Quăng"): used a round after it is set, its owner discards one card from hand
+/// through DiscardManager.
 /// </summary>
 public class QuangTinh : SpellCard, IDiscard
 {
@@ -21,7 +22,7 @@ public class QuangTinh : SpellCard, IDiscard
 
     protected override bool PassCondition()
     {
-        // The hand holds one reserved child besides its cards, this card among them.
-        return CardHolderManager.Instance.playerHand.transform.childCount - 1 > 1;
+        // The hand holds one reserved child besides its cards.
+        return CardHolderManager.Instance.playerHand.transform.childCount - 1 > 0;
     }
 }
