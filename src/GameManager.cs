@@ -81,6 +81,8 @@ public class GameManager : MonoBehaviour
     private void HandleDrawPhase(Phase phase)
     {
         if (phase != Phase.Draw) return;
+        // The switch-turn button, disabled for the Effect phase, comes back with the new round.
+        SwitchTurnButton.EnableClicking();
         playerCardManager.SpawnAndDraw_Player();
         opponentCardManager.SpawnAndDraw_Opponent();
         CompleteDrawPhase();

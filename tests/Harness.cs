@@ -3,7 +3,9 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Net;
 using TcpClient = System.Net.Sockets.TcpClient;
+using TcpListener = System.Net.Sockets.TcpListener;
 using SocketException = System.Net.Sockets.SocketException;
 using System.Text;
 using System.Threading.Tasks;
@@ -23,14 +25,19 @@ public sealed class Game
     public readonly string Room = "room" + Guid.NewGuid().ToString("N")[..8];
     public readonly Opponent Opp;
 
+    /// <summary>Starts the stand-in server in this process, on a free loopback port.</summary>
     static string StartServer()
     {
-        Task.Run(() => NakamaStandIn.Program.Main(new[] { "--port", "7361" }));
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        Task.Run(() => NakamaStandIn.Program.Main(new[] { "--port", port.ToString() }));
         for (var i = 0; i < 200; i++)
         {
             try
             {
-                new TcpClient("127.0.0.1", 7361).Dispose();
+                new TcpClient("127.0.0.1", port).Dispose();
                 break;
             }
             catch (SocketException)
@@ -38,18 +45,18 @@ public sealed class Game
                 System.Threading.Thread.Sleep(50);
             }
         }
-        return "http://127.0.0.1:7361";
+        return "http://127.0.0.1:" + port;
     }
 
     /// <summary>Loads the Lobby and waits for the sign-in.</summary>
     public Game()
     {
-        var name = "Tester" + ++count;
+        var name = "Tester" + ++count + Room[4..];
         Engine.Init();
         Scenes.Register(name, Url);
         Engine.LoadScene("Lobby");
         Until(() => Text("PlayerInfo_Name") == name);
-        Opp = new Opponent(Url, "Rival" + count);
+        Opp = new Opponent(Url, "Rival" + count + Room[4..]);
     }
 
     public static void Cmd(string line) => Commands.Run(line);
@@ -88,10 +95,68 @@ public sealed class Game
     public void ToSetup(bool myTurn)
     {
         ToPlay();
-        var dice = int.Parse(Opp.Next(OpCodes.GetDiceResult));
-        Opp.Send(OpCodes.GetDiceResult, myTurn ? dice - 1 : dice + 1 == 7 ? 0 : dice + 1);
+        // A tie rolls again, until the roll leaves room for the wanted order.
+        for (int dice; ;)
+        {
+            dice = int.Parse(Opp.Next(OpCodes.GetDiceResult));
+            var roll = Math.Clamp(myTurn ? dice - 1 : dice + 1, 1, 6);
+            Opp.Send(OpCodes.GetDiceResult, roll);
+            if (roll != dice) break;
+        }
         Opp.Complete(Phase.Draw);
         Until(() => TurnManager.Instance.currentPhase == Phase.Setup && Hand("Player") == 5 && Hand("Opponent") == 5);
+    }
+
+    /// <summary>
+    /// Plays the current phase with this player holding the turn: its plain move (a hero chosen in
+    /// PreCombat, the switch-turn button), then the opponent's, until the next phase begins.
+    /// </summary>
+    public void Step(string hero = "SonDaNhan", string enemy = "HoTinh")
+    {
+        var phase = TurnManager.Instance.currentPhase;
+        switch (phase)
+        {
+            case Phase.Setup:
+            case Phase.NumberCard:
+            case Phase.Battle:
+                EndTurn();
+                Opp.Turn(phase, true);
+                break;
+            case Phase.PreCombat:
+                Cmd("click HeroCard_Player_" + hero);
+                EndTurn();
+                Opp.Send(OpCodes.PassSelectedHeroCardData, new Cards.CardData { name = enemy, isPlayer = true });
+                Opp.Turn(phase, false);
+                Opp.Send(OpCodes.ProgressToNextPhase, "");
+                break;
+            case Phase.Effect:
+                Opp.Complete(phase);
+                break;
+            case Phase.CombatCalculation:
+                Opp.Next(OpCodes.ProgressToNextPhase);
+                Opp.Send(OpCodes.ProgressToNextPhase, "");
+                Until(() => TurnManager.Instance.currentPhase == Phase.Draw);
+                Opp.Complete(Phase.Draw);
+                phase = Phase.Draw;
+                break;
+        }
+        Until(() => TurnManager.Instance.currentPhase != phase, 20);
+    }
+
+    /// <summary>Steps on until the phase is reached.</summary>
+    public void StepTo(Phase phase)
+    {
+        while (TurnManager.Instance.currentPhase != phase)
+        {
+            Step();
+        }
+    }
+
+    /// <summary>Clicks the switch-turn button and waits for the turn to pass.</summary>
+    public static void EndTurn()
+    {
+        Cmd("click SwitchTurnButton");
+        Until(() => !TurnManager.Instance.IsMyTurn());
     }
 
     /// <summary>The cards in a hand: its children less the one reserved child.</summary>
@@ -121,6 +186,14 @@ public sealed class Opponent
     public void Join(string room) => match = Task.Run(() => socket.CreateMatchAsync(room)).Result;
 
     public void Send(long op, object body) => Task.Run(() => socket.SendMatchStateAsync(match.Id, op, body as string ?? body.ToJson())).Wait();
+
+    /// <summary>The opponent's turn: it completes the phase, moves on if asked, and passes the turn.</summary>
+    public void Turn(Phase phase, bool progress)
+    {
+        Complete(phase);
+        if (progress) Send(OpCodes.ProgressToNextPhase, "");
+        Send(OpCodes.PassTurn, "{\"isMyTurn\":true}");
+    }
 
     public void Complete(Phase phase) => Send(OpCodes.CompletePhase, "{\"phase\":\"" + phase + "\",\"complete\":true}");
 

@@ -19,3 +19,19 @@ public class PlayTests
         Assert.True(TurnManager.Instance.IsMyTurn());
     }
 }
+
+public class RoundTests
+{
+    [Fact]
+    public void ARoundGoesFromDrawBackToDrawAndRecordsTheCombat()
+    {
+        var game = new Game();
+        game.ToSetup(myTurn: true);
+        game.StepTo(Phase.NumberCard);
+        Cmd("drag NumberCard_Player_Human_6 Card_Deal_Section");
+        Until(() => CombatManager.Instance.playerPower.Power() == 6);
+        game.StepTo(Phase.Setup);
+        Assert.Equal(1, RoundManager.Instance.currentRound);
+        Assert.Equal("14", Text("OpponentHealth"));
+    }
+}
