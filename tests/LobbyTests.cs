@@ -50,4 +50,17 @@ public class LobbyTests
         Assert.Equal(Heroes.Reverse(), GameManager.Instance.heroCardDataSecond.Select(c => c.cardData.name));
         Assert.Equal(game.Opp.Name, NakamaServer.Instance.playerList.players[1].playerName);
     }
+
+    [Theory]
+    [InlineData("JoinRoomButton_RoomId", "JoinRoomButton")]
+    [InlineData("JoinMatchSection_Id", "JoinMatchSection_Button")]
+    public void TheOtherJoinControlsEnterTheRoomToo(string field, string button)
+    {
+        var game = new Game();
+        game.Opp.Join(game.Room);
+        Pick(Heroes);
+        Cmd("type " + field + " " + game.Room);
+        Cmd("click " + button);
+        Assert.Equal(Heroes, game.Opp.Next(NakamaRuntime.OpCodes.SendHeroData).FromJson<PlayerHeroCardData>().heroCardDataList);
+    }
 }
