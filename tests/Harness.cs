@@ -87,6 +87,8 @@ public sealed class Game
         Cmd("type JoinRoomPanel_RoomId " + Room);
         Cmd("click JoinRoomPanel_Join");
         Opp.Join(Room);
+        // Sent once this client is in the match, as a real opponent does.
+        Until(() => NakamaServer.Instance.playerList != null);
         Opp.Send(OpCodes.SendHeroData, new PlayerHeroCardData { heroCardDataList = Heroes.Reverse().ToList() });
         Until(() => Find("=====Green_Side=====") != null);
     }
@@ -140,7 +142,9 @@ public sealed class Game
                 phase = Phase.Draw;
                 break;
         }
-        Until(() => TurnManager.Instance.currentPhase != phase, 20);
+        // The opponent's last message hands the turn back, except around combat.
+        var mine = phase is not (Phase.Effect or Phase.Draw);
+        Until(() => TurnManager.Instance.currentPhase != phase && (!mine || TurnManager.Instance.IsMyTurn()), 20);
     }
 
     /// <summary>Steps on until the phase is reached.</summary>

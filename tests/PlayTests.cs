@@ -28,10 +28,10 @@ public class RoundTests
         var game = new Game();
         game.ToSetup(myTurn: true);
         game.StepTo(Phase.NumberCard);
-        Cmd("drag NumberCard_Player_Human_6 Card_Deal_Section");
-        Until(() => CombatManager.Instance.playerPower.Power() == 6);
+        Cmd("drag NumberCard_Player_Human_1 Card_Deal_Section");
+        Until(() => CombatManager.Instance.playerPower.Power() == 1);
         game.StepTo(Phase.Setup);
         Assert.Equal(1, RoundManager.Instance.currentRound);
-        Assert.Equal("14", Text("OpponentHealth"));
+        Assert.Equal("19", Text("OpponentHealth"));
     }
 }
