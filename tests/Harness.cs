@@ -148,17 +148,19 @@ public sealed class Game
     }
 
     /// <summary>Steps on until the phase is reached.</summary>
-    public void StepTo(Phase phase)
+    public void StepTo(Phase phase, string hero = "SonDaNhan", string enemy = "HoTinh")
     {
         while (TurnManager.Instance.currentPhase != phase)
         {
-            Step();
+            Step(hero, enemy);
         }
     }
 
     /// <summary>Clicks the switch-turn button and waits for the turn to pass.</summary>
     public static void EndTurn()
     {
+        // The button comes back 350 ms into a new round.
+        Until(() => Get<UnityEngine.UI.Button>("SwitchTurnButton").interactable);
         Cmd("click SwitchTurnButton");
         Until(() => !TurnManager.Instance.IsMyTurn());
     }
