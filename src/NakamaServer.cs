@@ -109,9 +109,10 @@ public class NakamaServer : MonoBehaviour
 
     private async void AddOpponents(IEnumerable<IUserPresence> joins)
     {
-        opponents.AddRange(joins.Where(p => p.UserId != session.UserId));
-        // Runs once, when the second player is present.
-        if (opponents.Count != 1 || playerList != null) return;
+        opponents.AddRange(joins.Where(p => p.UserId != session.UserId && opponents.All(o => o.UserId != p.UserId)));
+        // Runs once, when the second player is present and this player's own join has returned (a
+        // presence event can come first).
+        if (match == null || opponents.Count != 1 || playerList != null) return;
 
         playerList = new PlayerList
         {
