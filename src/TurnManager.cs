@@ -72,6 +72,7 @@ public class TurnManager : MonoBehaviour
         {
             case Phase.Draw:
                 askPlayerIfWantToUseAbilityOnce = true;
+                opponentSelectedHeroCardData = null;
                 // currentRound-1 indexes the previous round; round 0 is excluded to avoid index
                 // -1. The winner of the previous round gives up the turn in Draw.
                 if (RoundManager.Instance.currentRound != 0 && RoundManager.Instance.roundData[RoundManager.Instance.currentRound-1].playerRound.win) PassTurnAutomatically();
@@ -165,8 +166,9 @@ public class TurnManager : MonoBehaviour
                 
                 askPlayerIfWantToUseAbilityOnce = true;
                 
-                // The enemy hero is found by the name "HeroCard_Enemy_" plus the card name, so the
-                // opponent's selected card data must already have arrived.
+                // The enemy hero is found by the name "HeroCard_Enemy_" plus the card name; until
+                // the opponent's pick of this round arrives it stays unset.
+                if (string.IsNullOrEmpty(opponentSelectedHeroCardData?.name)) break;
                 HeroCard enemyCard = GameObject.Find("HeroCard_Enemy_" + opponentSelectedHeroCardData.name).GetComponent<HeroCard>();
                 CombatManager.Instance.SetOpponentHeroCard(enemyCard);
                 enemyCard.slot.GetSelected(false);

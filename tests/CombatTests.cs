@@ -63,6 +63,14 @@ public class CombatTests
         var round = RoundManager.Instance.roundData.Single();
         Assert.Equal((1, true, true, 6), (round.round, round.playerRound.win, round.playerRound.isAttack, round.playerRound.power));
         Assert.Equal((false, false, 0), (round.opponentRound.win, round.opponentRound.isAttack, round.opponentRound.power));
+
+        // The opponent picks HoTinh again, after this player's first PreCombat turn: this round's
+        // pick is fought, not last round's.
+        game.StepTo(Phase.NumberCard, "SonTinh");
+        Drag("Human_1");
+        game.StepTo(Phase.Setup, "SonTinh");
+        Assert.Equal(("20", "13"), (Text("PlayerHealth"), Text("OpponentHealth")));
+        Assert.True(Get<HeroCard>("HeroCard_Enemy_HoTinh").isDead);
     }
 
     [Fact]
