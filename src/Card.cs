@@ -56,6 +56,7 @@ public abstract class Card : MonoBehaviour, IDebuff, IPointerUpHandler, IPointer
         if(phase != Phase.Draw)
             return;
         doneUsingSkill = false;
+        isUsingSkill = false;
     }
     
     protected void ReduceBuffOrDebuff(Phase phase)

@@ -18,6 +18,7 @@ public class ResetButton : MonoBehaviour {
         SkillPopupCanvas.Instance.Hide();
         // Throws if the popup has no selected card.
         SkillPopupCanvas.Instance.selectedCard.AnimateCardWhenStopChoosingTarget();
+        SkillPopupCanvas.Instance.selectedCard.isUsingSkill = false;
         // Cards that also discard must leave discard mode, or that mode stays active.
         if (SkillPopupCanvas.Instance.selectedCard is IDiscard discard) {
             discard.StopDiscarding();

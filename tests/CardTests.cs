@@ -142,6 +142,31 @@ public class CardTests
     }
 
     [Fact]
+    public void ASkillUsedOrCancelledCanBeStartedAgain()
+    {
+        var game = new Game();
+        game.ToSetup(myTurn: true);
+        game.StepTo(Phase.NumberCard, "SonTinh");
+        Cmd("drag NumberCard_Player_Human_1 Card_Deal_Section");
+        Cmd("drag NumberCard_Player_Fairy_1 Card_Deal_Section");
+        game.StepTo(Phase.Battle, "SonTinh");
+        Until(() => Popup.selectedCard is SonTinh);
+        Cmd("click ConfirmButton");
+        Until(() => !TurnManager.Instance.IsMyTurn());
+        game.Step("SonTinh");
+
+        // Used last round, the skill comes back; cancelled, it can be started again.
+        game.StepTo(Phase.NumberCard, "SonTinh");
+        Cmd("drag NumberCard_Player_Human_6 Card_Deal_Section");
+        game.StepTo(Phase.Battle, "SonTinh");
+        Until(() => Text("SkillPopup_Skill_Text").StartsWith("Kĩ năng chính"));
+        Cmd("click ResetButton");
+        Assert.Equal(0, Get<CanvasGroup>("ConfirmButton").alpha);
+        Cmd("click HeroCard_Player_SonTinh");
+        Assert.Equal(1, Get<CanvasGroup>("ConfirmButton").alpha);
+    }
+
+    [Fact]
     public void HoldingACardShowsItsDetailAndKeywordsPopUp()
     {
         var game = new Game();
