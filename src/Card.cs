@@ -112,7 +112,7 @@ public abstract class Card : MonoBehaviour, IDebuff, IPointerUpHandler, IPointer
                     // In battle, only Burst and Special spells may glow.
                     if (battleSpellCard.cardData.spellType == SpellType.Burst || battleSpellCard.cardData.spellType == SpellType.Special)
                     {
-                        if (battleSpellCard.PassCondition() && FreeFromDebuff()) //Card is free and available cmd; //Can play
+                        if (battleSpellCard.PassCondition() && debuffs.TrueForAll(t => t.HasCompleted())) //Card is free and available cmd; //Can play
                         {
                             slot.cardVisual.CardSprite().ShowGlow();
                         }
@@ -124,7 +124,7 @@ public abstract class Card : MonoBehaviour, IDebuff, IPointerUpHandler, IPointer
                 if (setupSpellCard != null)
                     if (setupSpellCard.cardData.spellType != SpellType.Burst) //Burst Card //The only way to use it
                     {
-                        if(setupSpellCard.PassCondition() && FreeFromDebuff()) //Card is free and available cmd; //Can play
+                        if(setupSpellCard.PassCondition() && debuffs.TrueForAll(t => t.HasCompleted())) //Card is free and available cmd; //Can play
                             slot.cardVisual.CardSprite().ShowGlow();
                     }
                 break;

@@ -41,8 +41,8 @@ public class CardHolder : MonoBehaviour, IDropHandler
     }
 
     /// <summary>
-    /// The count is of transform children, not of the cards list. A number slot takes at most one
-    /// child and a spell slot at most two.
+    /// The count is of transform children, not of the cards list. A number slot takes a card while
+    /// it has at most one child (a level 2 hero plays two), a spell slot while it has at most two.
     /// </summary>
     public bool IsAvailable()
     {

@@ -65,8 +65,11 @@ public class ChainEffect : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        // Relies on effectGameObjectsList and cardEffectsList sharing the same order.
-        Card card = PlaySceneManager.Instance.chainManager.cardEffectsList[PlaySceneManager.Instance.chainManager.effectGameObjectsList.FindIndex(t => t == this)];
+        // Relies on effectGameObjectsList and cardEffectsList sharing the same order; a marker
+        // already resolved and removed from the list shows nothing.
+        var index = PlaySceneManager.Instance.chainManager.effectGameObjectsList.FindIndex(t => t == this);
+        if (index < 0) return;
+        Card card = PlaySceneManager.Instance.chainManager.cardEffectsList[index];
         CardDetail.Instance.Show(card);
     }
 }

@@ -25,8 +25,8 @@ public class ChainManager : MonoBehaviour
 
     private void Awake()
     {
-        // Moving to the root is needed because DontDestroyOnLoad works only on root objects.
-        transform.SetParent(transform.root);
+        // Made a root object, because DontDestroyOnLoad works only on root objects.
+        transform.SetParent(null);
         DontDestroyOnLoad(this);
         Instance = this;
     }
@@ -95,9 +95,10 @@ public class ChainManager : MonoBehaviour
         // indices valid.
         for (int i = cardEffectsList.Count - 1; i >= 0; i--)
         {
-            // Null entries are skipped but stay in the lists until the final Clear.
-            if (cardEffectsList[i] == null) continue;
-            await cardEffectsList[i].PerformEffect();
+            // A destroyed card, or one whose marker was disabled (cancelled), performs no effect;
+            // its marker is still resolved.
+            if (cardEffectsList[i] != null && effectGameObjectsList[i].gameObject.activeSelf)
+                await cardEffectsList[i].PerformEffect();
 
             Debug.Log(effectGameObjectsList[i], gameObject);
             effectGameObjectsList[i].Resolve();

@@ -32,7 +32,7 @@ public class CombatManager : MonoBehaviour
     private void Awake()
     {
         Instance = this;
-        transform.SetParent(transform.root);
+        transform.SetParent(null);
     }
 
     private void Start()
@@ -145,6 +145,7 @@ public class CombatManager : MonoBehaviour
         if (playerSelectedHeroCard.isDead)
         {
             Debug.Log("Opponent win this round");
+            combatResult = false;
             // A lone dead hero makes the survivor's side deal its full power as damage.
             HealthManager.Instance.SetPlayersHealth(-opponentPower.Power());
             return false;
@@ -152,6 +153,7 @@ public class CombatManager : MonoBehaviour
         else if (opponentSelectedHeroCard.isDead)
         {
             Debug.Log("Player win this round");
+            combatResult = true;
             HealthManager.Instance.SetOpponentHealth(-playerPower.Power());
             return false;
         }

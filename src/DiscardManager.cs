@@ -86,6 +86,7 @@ public class DiscardManager : MonoBehaviour
             // Destroyed only after the server call, one at a time.
             await item.Die();
         }
+        discardCards.Clear();
     }
 
     public async void DiscardFromServer(NakamaServer.Discard discard)

@@ -203,7 +203,7 @@ public class SwitchTurnButton : MonoBehaviour {
         StartCoroutine(ChangeTurnIcon_Cor());
         IEnumerator ChangeTurnIcon_Cor() {
             turnIcon.DOScale(1.1f, 0.125f);
-            Vector3 rotation = Vector3.zero;
+            Vector3 rotation = Vector3.up * 180;
             yield return new WaitForSeconds(0.125f);
             turnIcon.DOLocalRotate(rotation, 0.25f);
             yield return new WaitForSeconds(0.115f);
@@ -221,7 +221,7 @@ public class SwitchTurnButton : MonoBehaviour {
         cameraMovement.MoveToPlayerPerspective();
         StartCoroutine(ChangeTurnIcon_Cor());
         IEnumerator ChangeTurnIcon_Cor() {
-            Vector3 rotation = Vector3.up * 180;
+            Vector3 rotation = Vector3.zero;
             turnIcon.DOLocalRotate(rotation, 0.25f);
             yield return new WaitForSeconds(0.115f);
             playerTurnIcon.enabled = true;

@@ -48,7 +48,7 @@ public class TurnManager : MonoBehaviour
     void Awake()
     {
         askPlayerIfWantToUseAbilityOnce = true;
-        transform.SetParent(transform.root);
+        transform.SetParent(null);
         DontDestroyOnLoad(gameObject);
         
         Instance = this;

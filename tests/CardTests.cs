@@ -54,6 +54,11 @@ public class CardTests
         Until(() => !TurnManager.Instance.IsMyTurn());
         Assert.Equal("QuangTinh", Data(game.Opp.Next(OpCodes.SpawnChainEffect)).name);
         Assert.Equal(new Card[] { spell }, ChainManager.Instance.cardEffectsList);
+
+        // A later discard takes only the card chosen for it.
+        spell.StartDiscarding();
+        Cmd("click NumberCard_Player_Fairy_1");
+        Assert.Equal(new[] { "NumberCard_Player_Fairy_1" }, game.Opp.Next(OpCodes.Discard).FromJson<NakamaServer.Discard>().discardCards);
     }
 
     [Fact]
@@ -83,18 +88,20 @@ public class CardTests
         Assert.Contains("\"AuCo\"", game.Opp.Next(OpCodes.ChooseTarget));
         Assert.Equal(new Card[] { spell }, ChainManager.Instance.cardEffectsList);
 
-        // The opponent's own copy chains next, aimed at this player's ThuyTinh.
+        // The opponent's own copy chains next, aimed at this player's spell: resolved first, it
+        // cancels that spell, whose effect is then not performed.
         EndTurn();
         var theirs = new CardData { cardType = TypeOfCard.Spell, name = "TrieuLucTinh", isPlayer = true, parentName = "SpellCardHolder_Player" };
         game.Opp.Send(OpCodes.PlaceCard, theirs);
         game.Opp.Send(OpCodes.SpawnChainEffect, theirs);
-        game.Opp.Send(OpCodes.ChooseTarget, "{\"source\":" + theirs.ToJson() + ",\"target\":" + new CardData { name = "ThuyTinh" }.ToJson() + "}");
+        game.Opp.Send(OpCodes.ChooseTarget, "{\"source\":" + theirs.ToJson() + ",\"target\":" + new CardData { cardType = TypeOfCard.Spell, name = "TrieuLucTinh" }.ToJson() + "}");
         Until(() => ChainManager.Instance.cardEffectsList.Count == 2);
         game.Opp.Turn(Phase.Battle, true);
-        var thuyTinh = Get<HeroCard>("HeroCard_Player_ThuyTinh");
-        Until(() => thuyTinh.isDead || auCo.isDead);
+        Until(() => spell.isDead || auCo.isDead);
         Assert.False(auCo.isDead);
-        Until(() => auCo.isDead);
+        game.Opp.Complete(Phase.Effect);
+        Until(() => TurnManager.Instance.currentPhase == Phase.CombatCalculation && Find("ChainEffect_Spawn_Section").transform.childCount == 0);
+        Assert.False(auCo.isDead);
     }
 
     [Fact]

@@ -129,6 +129,7 @@ public class CombatTests
         Fight(3, 5, 4, "13", "17", 2, 2);
         (mine[3].isDead, theirs[3].isDead) = (false, true);
         Fight(3, 2, 9, "13", "15", 2, 2);
+        Assert.True(Won());
         mine[3].isDead = true;
         Fight(3, 2, 9, "13", "15", 2, 2);
 
