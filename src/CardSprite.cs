@@ -151,8 +151,8 @@ public class CardSprite : MonoBehaviour
         // Kinds without a case leave pathName empty.
         cardSprite.sprite = Resources.Load<Sprite>(pathName);
         subText.text = "";
-        // Glow is matched to the card's order here, but ChangeSortingOrder puts it one below.
-        glow.GetComponent<SortingGroup>().sortingOrder = sortingGroup.sortingOrder;
+        // Glow goes one below the card's order, as ChangeSortingOrder puts it.
+        glow.GetComponent<SortingGroup>().sortingOrder = sortingGroup.sortingOrder - 1;
     }
 
 

@@ -261,10 +261,10 @@ public class CardVisual : MonoBehaviour
     {
         // A dragged card follows the pointer exactly and ignores the arc offset.
         Vector3 verticalOffset = Vector3.up * (slot.IsDragging() ? 0 : curveYOffset);
-        // LerpAngle is used on positions, so values are wrapped like angles; the rate depends on
-        // frame time, and followSpeed * deltaTime above 1 is clamped to an instant snap.
-        float x = Mathf.LerpAngle(transform.position.x, slot.transform.position.x, followSpeed * Time.deltaTime);
-        float y = Mathf.LerpAngle(transform.position.y, slot.transform.position.y + verticalOffset.y, followSpeed * Time.deltaTime);
+        // The rate depends on frame time, and followSpeed * deltaTime above 1 is clamped to an
+        // instant snap.
+        float x = Mathf.Lerp(transform.position.x, slot.transform.position.x, followSpeed * Time.deltaTime);
+        float y = Mathf.Lerp(transform.position.y, slot.transform.position.y + verticalOffset.y, followSpeed * Time.deltaTime);
         transform.position = new Vector3(x, y, transform.position.z);
     }
 
@@ -275,7 +275,7 @@ public class CardVisual : MonoBehaviour
         // result is capped at plus or minus 60 degrees on z.
         movementDelta = Vector3.Lerp(movementDelta, movement, 25 * Time.deltaTime);
         Vector3 movementRotation = movementDelta * rotationAmount;
-        rotationDelta = Vector3.Lerp(movementDelta, movementRotation, rotationSpeed * Time.deltaTime);
+        rotationDelta = Vector3.Lerp(rotationDelta, movementRotation, rotationSpeed * Time.deltaTime);
         transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, Mathf.Clamp(rotationDelta.x, -60f, 60f));
     }
 

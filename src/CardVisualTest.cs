@@ -68,8 +68,8 @@ public class CardVisualTest : MonoBehaviour
 
         // Lerp factor is followSpeed * deltaTime, so the card closes that fraction of the gap each
         // frame; at 10 and 0.016 s it moves 16% of the remaining distance.
-        float x = Mathf.LerpAngle(transform.position.x, slot.transform.position.x, followSpeed * Time.deltaTime);
-        float y = Mathf.LerpAngle(transform.position.y, slot.transform.position.y + followOffset.y, followSpeed * Time.deltaTime);
+        float x = Mathf.Lerp(transform.position.x, slot.transform.position.x, followSpeed * Time.deltaTime);
+        float y = Mathf.Lerp(transform.position.y, slot.transform.position.y + followOffset.y, followSpeed * Time.deltaTime);
 
         transform.position = new Vector3(x, y, transform.position.z);
     }
@@ -83,7 +83,7 @@ public class CardVisualTest : MonoBehaviour
 
         Vector3 movementRotation = movementDelta * rotationAmount;
 
-        rotationDelta = Vector3.Lerp(movementDelta, movementRotation, rotationSpeed * Time.deltaTime);
+        rotationDelta = Vector3.Lerp(rotationDelta, movementRotation, rotationSpeed * Time.deltaTime);
         
         // Only z is driven by the sway; clamping to ±60 degrees stops a fast move from spinning
         // the card over.

@@ -81,9 +81,8 @@ public class KeywordHighlighter : MonoBehaviour, IPointerMoveHandler
                 keywordPopup.ResetText(); return;
             }
         }
-        else
+        else if (keywordPopup != null)
         {
-            // This branch has no null check on keywordPopup, unlike the others.
             keywordPopup.ResetText();
         }
     }

@@ -14,6 +14,9 @@ public class PowerNumber : MonoBehaviour
     [Header("Attack Power Display")]
     public int power;
     TextMeshProUGUI powerText;
+    // The colour before the running flashes, kept while any of them is still animating.
+    Color32 flashBaseColor;
+    int flashes;
 
     [Header("Combat States Display")]
     [SerializeField] private Image combatStateImage;
@@ -59,13 +62,14 @@ public class PowerNumber : MonoBehaviour
             // still counting.
             power = power + value;
 
-            var originalColor = (Color32)powerText.color;
+            if (flashes++ == 0) flashBaseColor = (Color32)powerText.color;
+            var originalColor = flashBaseColor;
             Color32 negativeColor = new Color32(255, 0, 0, 200);
             Color32 positiveColor = new Color32(102, 255, 0, 200);
 
             // Zero counts as negative and flashes red.
-            if (value > 0) powerText.DOColor(positiveColor, 0.5f).OnComplete(() => powerText.DOColor(originalColor, 0.5f));
-            else powerText.DOColor(negativeColor, 0.5f).OnComplete(() => powerText.DOColor(originalColor, 0.5f));
+            if (value > 0) powerText.DOColor(positiveColor, 0.5f).OnComplete(() => powerText.DOColor(originalColor, 0.5f).OnComplete(() => flashes--));
+            else powerText.DOColor(negativeColor, 0.5f).OnComplete(() => powerText.DOColor(originalColor, 0.5f).OnComplete(() => flashes--));
 
             float individualIncreaseCoefficient = 0;
             // The lerp factor rises from 0 to 1 over two seconds and the start value moves each

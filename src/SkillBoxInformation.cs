@@ -31,14 +31,17 @@ public class SkillBoxInformation : MonoBehaviour {
         if (cardData.cardType == TypeOfCard.Hero) {
             if (CardHolderManager.Instance.PlayerCanUseMainSkill()) {
                 contentText.text = "Kĩ năng chính: " + cardData.mainSkill;
+                AdjustTextHeight();
                 return;
             }
             if (CardHolderManager.Instance.PlayerCanUseSubSkill()) {
                 contentText.text = "Kĩ năng phụ: " + cardData.subSkill;
+                AdjustTextHeight();
                 return;
             }
         }
         contentText.text = cardData.spellSkill ?? "";
+        AdjustTextHeight();
     }
 
     public void SetSkill(CardData cardData) {

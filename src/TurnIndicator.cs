@@ -14,18 +14,18 @@ public class TurnIndicator : MonoBehaviour
     }
 
     /// <summary>
-    /// Lerp with t = deltaTime moves only a small fraction from the fixed start colour, so the
-    /// result stays near black or near red.
+    /// Each frame moves the colour a deltaTime fraction of the way from its current value, so it
+    /// fades to red on this player's turn and to black otherwise.
     /// </summary>
     void Update()
     {
         if (TurnManager.Instance.IsMyTurn())
         {
-            image.color = Color.Lerp(black, red, Time.deltaTime);
+            image.color = Color.Lerp(image.color, red, Time.deltaTime);
         }
         else
         {
-            image.color = Color.Lerp(red, black, Time.deltaTime);
+            image.color = Color.Lerp(image.color, black, Time.deltaTime);
         }
     }
 }

@@ -21,6 +21,9 @@ public class CombatTests
         Until(() => TurnManager.Instance.IsMyTurn());
         Drag("Human_6");
         Until(() => Text("AttackPowerPopup_Text") == "+6");
+        // The played card's visual follows its slot from the hand onto the board.
+        var six = Get<Card>("NumberCard_Player_Human_6").slot;
+        Until(() => System.Math.Abs(six.cardVisual.transform.position.y - six.transform.position.y) < 1);
         Assert.Equal((6, CombatManager.State.Attack), (Combat.playerPower.Power(), Combat.playerState));
         Sent(game, OpCodes.SetCombatState, "true");
         Assert.Contains("NumberCardHolder_Player", Sent(game, OpCodes.PlaceCard, "\"power\":6"));
