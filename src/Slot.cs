@@ -79,16 +79,12 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
 
     private void InitEvents()
     {
-        // When a Nakama session exists, the local player's cards return here and never subscribe
-        // to the hand's drag events. Only opponent cards listen for mirrored plays. Offline, every
-        // card subscribes to the hand's drag events.
-        if (NakamaServer.Instance != null)
+        // When a Nakama session exists, opponent cards listen for mirrored plays and return here;
+        // the local player's cards, like every card offline, subscribe to the hand's drag events.
+        if (NakamaServer.Instance != null && !card.cardData.isPlayer)
         {
-            if (card.cardData.isPlayer)
-            {
-                return;
-            }
             GameManager.Instance.playerCardManager.OnOpponentPlayCard += NakamaServer_OnPlaceCard;
+            return;
         }
 
         CardHolderManager.Instance.playerHand.OnDragCard += SlotManager_OnDragCard;
@@ -203,7 +199,8 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
     }
     public void OnEndDrag(PointerEventData eventData)
     {
-        if (!isPlayer) { return; }
+        // A card no longer in hand began no drag, so it is not played again.
+        if (!isPlayer || !cardVisual.inHand) { return; }
         wasDragged = false;
         if (isChampion) { return; }
         isDragging = false;

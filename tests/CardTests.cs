@@ -32,6 +32,9 @@ public class CardTests
         Cmd("click SpellCard_Player_QuangTinh");
         Assert.Equal(Wait, Text("NotificationText_Text"));
         Assert.False(DiscardManager.Instance.isDiscarding);
+        // Dragged again from the board, the set card is not played a second time.
+        Cmd("drag SpellCard_Player_QuangTinh Card_Deal_Section");
+        Assert.True(TurnManager.Instance.IsMyTurn());
 
         // Nothing was chained this round: the Effect phase says so.
         game.StepTo(Phase.Effect);
