@@ -158,15 +158,18 @@ public class Timer : MonoBehaviour
                 card.canSelect = false;
             }
             
-            //randomly select a hero card
-            int index = Random.Range(0, aliveHeroCards.Count);
-            HeroCard randomHeroCard = aliveHeroCards[index];
-            
-            CombatManager.Instance.SetPlayerHeroCard(randomHeroCard);
-            randomHeroCard.slot.GetSelected(true);
+            //randomly select a hero card, if any can fight; the turn passes either way
+            if (aliveHeroCards.Count > 0)
+            {
+                int index = Random.Range(0, aliveHeroCards.Count);
+                HeroCard randomHeroCard = aliveHeroCards[index];
 
-            //passs card data to opponent
-            TurnManager.Instance.PassOpponentSelectedHeroCardData(randomHeroCard.cardData);
+                CombatManager.Instance.SetPlayerHeroCard(randomHeroCard);
+                randomHeroCard.slot.GetSelected(true);
+
+                //passs card data to opponent
+                TurnManager.Instance.PassOpponentSelectedHeroCardData(randomHeroCard.cardData);
+            }
             
             // Keeps selection locked for 750 ms so the automatic pick shows before players can
             // select again.

@@ -97,6 +97,15 @@ public class TurnTests
         Engine.RunFor(0.3f);
         Assert.True(Turns.IsMyTurn());
 
+        // With every living hero stunned the timer picks none and still passes the turn.
+        var heroes = GameManager.Instance.playerCardManager.heroCards;
+        heroes.ForEach(h => h.AddDebuff(new Debuff { conditionName = "Stunned" }));
+        TimeOut();
+        Assert.Null(CombatManager.Instance.GetPlayerHeroCard());
+        heroes.ForEach(h => h.debuffs.Clear());
+        game.Opp.Send(OpCodes.PassTurn, "{\"isMyTurn\":true}");
+        Until(() => Turns.IsMyTurn());
+
         // Time out with the opponent done: a live hero is picked and sent, the turn and phase move on.
         game.Opp.Send(OpCodes.PassSelectedHeroCardData, new CardData { name = "HoTinh", isPlayer = true });
         game.Opp.Complete(Phase.PreCombat);
