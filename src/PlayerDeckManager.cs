@@ -11,7 +11,9 @@ public class PlayerDeckManager : MonoBehaviour
 
     private void Awake()
     {
-        // Survives scene loads so the chosen deck is still there in the match scene.
+        // Survives scene loads so the chosen deck is still there in the match scene; a lobby
+        // loaded again brings a fresh manager, which replaces the one kept from before.
+        if (Instance != null && Instance != this) Destroy(Instance.gameObject);
         DontDestroyOnLoad(this);
         Instance = this;
     }
