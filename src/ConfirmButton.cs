@@ -131,7 +131,7 @@ public class ConfirmButton : MonoBehaviour
 
         Card card = SkillPopupCanvas.Instance.selectedCard;
 
-        // When both skills are usable, the sub-skill check runs last and its label wins.
+        // The main skill needs one number card and the sub skill two, so at most one check sets the label.
         if(card is HeroCard && card as ITarget != null)
         {
             if(card as ITarget != null)

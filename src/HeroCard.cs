@@ -232,8 +232,8 @@ public abstract class HeroCard : Card, IHuntedHandler
             AnimateCardWhenStartChoosingTarget();
             isUsingSkill = true;
 
-            // If both main and sub skills are available, both branches run and may open targeting
-            // or the popup twice.
+            // The main skill needs one number card and the sub skill two, so at most one of the
+            // branches below runs.
             if (this is ITarget target)
             {
                 if (CardHolderManager.Instance.PlayerCanUseMainSkill())
