@@ -131,7 +131,8 @@ public class ConfirmButton : MonoBehaviour
 
         Card card = SkillPopupCanvas.Instance.selectedCard;
 
-        // The main skill needs one number card and the sub skill two, so at most one check sets the label.
+        // The main skill needs one number card and the sub skill two, so at most one check sets
+        // the label.
         if(card is HeroCard && card as ITarget != null)
         {
             if(card as ITarget != null)
