@@ -175,11 +175,9 @@ public abstract class Card : MonoBehaviour, IDebuff, IPointerUpHandler, IPointer
         {
             if(!debuff.HasCompleted())
             {
-                string conditionName = debuff.conditionName;
-                string rounds = debuff.roundsRemaining.ToString();
                 NotificationText.Instance.ShowNormal(new Notification()
                 {
-                    description = $"This card got {conditionName} for {rounds} rounds"
+                    description = $"This card got {debuff.conditionName} for {debuff.roundsRemaining} rounds"
                 });
                 
                 return false;

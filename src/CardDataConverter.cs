@@ -25,7 +25,7 @@ public class CardDataConverter
             case Cards.TypeOfCard.Num:
                 baseName = "NumberCard";
                 // Assumes trait has at least one entry.
-                name = $"{baseName}_{type}_{cardData.trait[0].ToString()}_{cardData.power}";
+                name = $"{baseName}_{type}_{cardData.trait[0]}_{cardData.power}";
                 break;
         }
 

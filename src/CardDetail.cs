@@ -62,7 +62,7 @@ public class CardDetail : MonoBehaviour
 
         // Number cards show a composed name from their power, e.g. power 7 gives "Lá số 7"; other
         // kinds use inGameName.
-        cardName.text = (card.cardData.cardType == Cards.TypeOfCard.Num) ? $"Lá số {card.cardData.power.ToString()}" : card.cardData.inGameName;
+        cardName.text = (card.cardData.cardType == Cards.TypeOfCard.Num) ? $"Lá số {card.cardData.power}" : card.cardData.inGameName;
 
         // Set Element Background color
         cardElementBackground.color = ElementColor(card.GetCardData());

@@ -31,7 +31,7 @@ public class CardSprite : MonoBehaviour
 
     void Awake()
     {
-        this.sortingGroup = base.GetComponent<SortingGroup>();
+        sortingGroup = GetComponent<SortingGroup>();
 
         // Champions start face-up; every other card starts showing its back.
         if(isChampion)
@@ -99,7 +99,7 @@ public class CardSprite : MonoBehaviour
     {
         healthText.gameObject.SetActive(false);
         // Only Hero shows health at start; other kinds keep it hidden until told otherwise.
-        System.Enum cardType = cardVisual.Slot().card.GetCardData().cardType;
+        var cardType = cardVisual.Slot().card.GetCardData().cardType;
         string cardName = cardVisual.Slot().card.GetCardData().name;
 
 

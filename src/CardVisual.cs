@@ -14,7 +14,7 @@ public class CardVisual : MonoBehaviour
     /// </summary>
     [SerializeField, HideField(nameof(hide))] private Slot slot;
     [SerializeField, HideField(nameof(hide))] private CardSprite cardSprite;
-    [SerializeField, HideField((nameof(hide)))] public Transform shadow;
+    [SerializeField, HideField(nameof(hide))] public Transform shadow;
     [SerializeField, HideField(nameof(hide))] private Transform shakeParent;
     [SerializeField, HideField(nameof(hide))] private Transform tiltParent;
     
@@ -93,13 +93,13 @@ public class CardVisual : MonoBehaviour
         switch (slot.card.GetCardData().cardType)
         {
                 case Cards.TypeOfCard.Hero:
-                    cardHolderType = isPlayer? CardHolderManager.Instance.playerCardManager.cardHolder.transform.GetChild(0) : CardHolderManager.Instance.opponentCardManager.cardHolder.transform.GetChild(0).transform;
+                    cardHolderType = isPlayer? CardHolderManager.Instance.playerCardManager.cardHolder.transform.GetChild(0) : CardHolderManager.Instance.opponentCardManager.cardHolder.transform.GetChild(0);
                     break;
                 case Cards.TypeOfCard.Spell:
-                    cardHolderType = isPlayer? CardHolderManager.Instance.playerCardManager.cardHolder.transform.GetChild(1) : CardHolderManager.Instance.opponentCardManager.cardHolder.transform.GetChild(1).transform;
+                    cardHolderType = isPlayer? CardHolderManager.Instance.playerCardManager.cardHolder.transform.GetChild(1) : CardHolderManager.Instance.opponentCardManager.cardHolder.transform.GetChild(1);
                     break;
                 case Cards.TypeOfCard.Num:
-                    cardHolderType = isPlayer? CardHolderManager.Instance.playerCardManager.cardHolder.transform.GetChild(1) : CardHolderManager.Instance.opponentCardManager.cardHolder.transform.GetChild(1).transform;
+                    cardHolderType = isPlayer? CardHolderManager.Instance.playerCardManager.cardHolder.transform.GetChild(1) : CardHolderManager.Instance.opponentCardManager.cardHolder.transform.GetChild(1);
                     break;
         }
         // Snap to the slot's x and y but keep our own z so the depth layering is not lost.
@@ -289,11 +289,11 @@ public class CardVisual : MonoBehaviour
         float tiltCenterY = 0;
         if (slot.IsDragging())
         {
-            tiltAmount = !isPlayer ? tiltParent.eulerAngles.z : tiltParent.eulerAngles.z;
+            tiltAmount = tiltParent.eulerAngles.z;
         }
         else
         {
-            tiltAmount = !isPlayer ? curveRotationOffset * (curve.rotationInfluence * slot.SiblingAmount()) : curveRotationOffset * (curve.rotationInfluence * slot.SiblingAmount());
+            tiltAmount = curveRotationOffset * (curve.rotationInfluence * slot.SiblingAmount());
         }
         
         
@@ -357,7 +357,7 @@ public class CardVisual : MonoBehaviour
     {
         // Downward punch of a third of a unit; the rotate punch is tagged id 2 so deselect can end
         // it.
-        shakeParent.DOPunchPosition(shakeParent.up * -1f / 3f * 1f, 0.15f, 10, 1);
+        shakeParent.DOPunchPosition(shakeParent.up * -1f / 3f, 0.15f, 10, 1);
         shakeParent.DOPunchRotation(Vector3.forward * 2.5f, 0.15f, 20, 1).SetId(2);
     }
     
@@ -375,7 +375,7 @@ public class CardVisual : MonoBehaviour
     private void Slot_OnSelectHeroCard(Slot slot)
     {
         Debug.Log("select hero card", this.gameObject);
-        shakeParent.DOPunchPosition(shakeParent.up * 1f / 3f * 1f, 0.15f, 10, 1);
+        shakeParent.DOPunchPosition(shakeParent.up * 1f / 3f, 0.15f, 10, 1);
         shakeParent.DOPunchRotation(Vector3.forward * 2.5f, 0.15f, 20, 1).SetId(2);
     }
     

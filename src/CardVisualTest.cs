@@ -102,13 +102,13 @@ public class CardVisualTest : MonoBehaviour
         
         if (!slot.IsDragging())
         {
-            curveRotation = slot.card.cardData.isPlayer ? (curveRotationOffset * (curve.rotationInfluence * slot.SiblingAmount())) : (curveRotationOffset * (curve.rotationInfluence * slot.SiblingAmount()));
+            curveRotation = curveRotationOffset * (curve.rotationInfluence * slot.SiblingAmount());
         }
         else
         {
             // While dragging, the current z tilt is reused so the target equals the present angle
             // and z does not change.
-            curveRotation = slot.card.cardData.isPlayer ? (tiltParent.eulerAngles.z) : (tiltParent.eulerAngles.z);
+            curveRotation = tiltParent.eulerAngles.z;
         }
         
         

@@ -77,14 +77,14 @@ public class CombatManager : MonoBehaviour
     public void AddRoundData()
     {
         // Stores true for Attack and false for Defense.
-        var playerState = (this.playerState == State.Attack) ? true : false;
-        var opponentState = (this.opponentState == State.Attack) ? true : false;
+        var playerAttacks = playerState == State.Attack;
+        var opponentAttacks = opponentState == State.Attack;
 
         RoundData roundData = new RoundData()
         {
             round = ++RoundManager.Instance.currentRound,
-            playerRound = new PlayerRound(combatResult, playerState, playerPower.Power()),
-            opponentRound = new OpponentRound(combatResult, opponentState, opponentPower.Power())
+            playerRound = new PlayerRound(combatResult, playerAttacks, playerPower.Power()),
+            opponentRound = new OpponentRound(combatResult, opponentAttacks, opponentPower.Power())
         };
 
         RoundManager.Instance.AddRoundData(roundData);
@@ -170,7 +170,7 @@ public class CombatManager : MonoBehaviour
         var opponentResult = opponentPower.Power();
 
         // Positive means the player hit harder, e.g. 7 vs 4 deals 3 to the opponent.
-        int result = (int)playerResult - (int)opponentResult;
+        int result = playerResult - opponentResult;
 
         // Dead heroes are handled above and end the calculation before the power difference is
         // used.

@@ -95,12 +95,9 @@ public class DiscardManager : MonoBehaviour
 
         foreach (var item in discard.discardCards)
         {
-            var replacement = "Enemy";
             // The sender's "Player" objects are "Enemy" on this client, so names are swapped to
             // match; every occurrence of "Player" in the name is replaced.
-            var convertToEnemyCardName = item.Replace("Player", replacement);
-
-            discardCards.Add(convertToEnemyCardName);
+            discardCards.Add(item.Replace("Player", "Enemy"));
         }
 
         foreach (var item in discardCards)

@@ -56,7 +56,7 @@ public class PowerNumber : MonoBehaviour
     public void ChangePower(int value) {
         StartCoroutine(ChangePower_Cor());
         IEnumerator ChangePower_Cor() {
-            float startValue = System.Convert.ToInt32(power);
+            float startValue = power;
             float goalNumber = power + value;
             // The field changes immediately, so Power() returns the new value while the text is
             // still counting.
