@@ -281,13 +281,13 @@ public abstract class Card : MonoBehaviour, IDebuff, IPointerUpHandler, IPointer
             return false;
         
         //Card is not number card, its type is spell card
-        if (this is SpellCard scCard)
+        if (this is SpellCard spellCard)
         {
             // No spell can be played while the player's health state blocks spells.
             if (!HealthManager.Instance.playerHealth.canPlaySpell)
                 return false;
 
-            if (scCard.cardData.spellType == SpellType.Burst)
+            if (spellCard.cardData.spellType == SpellType.Burst)
             {
                 if (!PassCondition())
                 {
@@ -296,7 +296,7 @@ public abstract class Card : MonoBehaviour, IDebuff, IPointerUpHandler, IPointer
                 }
             }
 
-            if (scCard.cardData.spellType == SpellType.Counter)
+            if (spellCard.cardData.spellType == SpellType.Counter)
             {
                 if (!PassCondition())
                 {
@@ -305,7 +305,7 @@ public abstract class Card : MonoBehaviour, IDebuff, IPointerUpHandler, IPointer
                 }
             }
 
-            if (scCard.cardData.spellType == SpellType.Continuous)
+            if (spellCard.cardData.spellType == SpellType.Continuous)
             {
                 if (!PassCondition())
                 {

@@ -32,8 +32,8 @@ public class CardInitializer : MonoBehaviour
         cardData = cardScriptableObjects.cardData;
         // The component type is resolved from the card name, so each CardData name must match a
         // Card subclass.
-        var psc = System.Type.GetType(cardData.name);
-        gameObject.AddComponent(psc);
+        var componentType = System.Type.GetType(cardData.name);
+        gameObject.AddComponent(componentType);
         
         // Initialize is called on the newly added component before the slot is set up.
         card = GetComponent<Card>();
@@ -48,8 +48,8 @@ public class CardInitializer : MonoBehaviour
     public async void InitializeInHand(CardData cd)
     {
         cardData = cd;
-        var psc = System.Type.GetType(cd.name);
-        gameObject.AddComponent(psc);
+        var componentType = System.Type.GetType(cd.name);
+        gameObject.AddComponent(componentType);
         card = GetComponent<Card>();
         card.Initialize(cd);
         slot.Initialize();
@@ -61,8 +61,8 @@ public class CardInitializer : MonoBehaviour
     public void InitializeHeroCard(CardData cd)
     {
         cardData = cd;
-        var psc = System.Type.GetType(cd.name);
-        gameObject.AddComponent(psc);
+        var componentType = System.Type.GetType(cd.name);
+        gameObject.AddComponent(componentType);
         card = GetComponent<Card>();
         card.Initialize(cardData);
         

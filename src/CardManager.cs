@@ -37,7 +37,7 @@ public class CardManager : MonoBehaviour
     /// These editor buttons call the dealing methods by hand. Two of them call the same method.
     /// </summary>
     [ButtonField(nameof(SpawnAndDraw_Player), "", 18f)]
-    [SerializeField] private EditorAttributes.Void te;
+    [SerializeField] private EditorAttributes.Void spawnAndDrawButton;
 
     [ButtonField(nameof(DrawAtFirstRound_Player), "", 18f)]
     [SerializeField] private EditorAttributes.Void spawnCardButton;
@@ -64,15 +64,15 @@ public class CardManager : MonoBehaviour
 
     public async void CheckIfAllHeroDied()
     {
-        var countDieHeroNum = 0;
+        var deadHeroCount = 0;
         foreach (HeroCard hero in heroCards)
         {
             if (hero.isDead)
-                countDieHeroNum++;
+                deadHeroCount++;
         }
 
         // There are five hero cards, so the loss is shown only when all five are dead.
-        if (countDieHeroNum == 5)
+        if (deadHeroCount == 5)
         {
             UIManager.Instance.ShowResult(false);
             await NakamaServer.Instance.ServerRPC_ShowResult();
@@ -360,7 +360,7 @@ public class CardManager : MonoBehaviour
         await card.Die();
     }
 
-    public async void CardTakeDamge(CardData cardData)
+    public async void CardTakeDamage(CardData cardData)
     {
         // A hit on our own user's card is ignored here, so it is not applied a second time.
         if (NakamaServer.Instance != null && cardData.userID == NakamaServer.Instance.playerList.players[0].playerName) return;

@@ -179,7 +179,7 @@ public class CardSprite : MonoBehaviour
     {
     }
 
-    public void FlipTest(Card card)
+    public void FlipWhenPlayed(Card card)
     {
         // Only cards marked flipWhenPlayed flip; spell cards also record that they are flipped.
         if(card.cardData.flipWhenPlayed)

@@ -87,24 +87,24 @@ public class CardVisual : MonoBehaviour
 
     private void InitTransform()
     {
-        Transform cardHolderType = null;
+        Transform cardHolderSection = null;
         // Heroes go under the holder's first child; Spell and Num cards share the second child.
         // Any other card type leaves the parent null, which detaches the visual to the scene root.
         switch (slot.card.GetCardData().cardType)
         {
                 case Cards.TypeOfCard.Hero:
-                    cardHolderType = isPlayer? CardHolderManager.Instance.playerCardManager.cardHolder.transform.GetChild(0) : CardHolderManager.Instance.opponentCardManager.cardHolder.transform.GetChild(0);
+                    cardHolderSection = isPlayer? CardHolderManager.Instance.playerCardManager.cardHolder.transform.GetChild(0) : CardHolderManager.Instance.opponentCardManager.cardHolder.transform.GetChild(0);
                     break;
                 case Cards.TypeOfCard.Spell:
-                    cardHolderType = isPlayer? CardHolderManager.Instance.playerCardManager.cardHolder.transform.GetChild(1) : CardHolderManager.Instance.opponentCardManager.cardHolder.transform.GetChild(1);
+                    cardHolderSection = isPlayer? CardHolderManager.Instance.playerCardManager.cardHolder.transform.GetChild(1) : CardHolderManager.Instance.opponentCardManager.cardHolder.transform.GetChild(1);
                     break;
                 case Cards.TypeOfCard.Num:
-                    cardHolderType = isPlayer? CardHolderManager.Instance.playerCardManager.cardHolder.transform.GetChild(1) : CardHolderManager.Instance.opponentCardManager.cardHolder.transform.GetChild(1);
+                    cardHolderSection = isPlayer? CardHolderManager.Instance.playerCardManager.cardHolder.transform.GetChild(1) : CardHolderManager.Instance.opponentCardManager.cardHolder.transform.GetChild(1);
                     break;
         }
         // Snap to the slot's x and y but keep our own z so the depth layering is not lost.
         transform.position = new Vector3(slot.transform.position.x, slot.transform.position.y, transform.position.z);
-        transform.SetParent(cardHolderType);
+        transform.SetParent(cardHolderSection);
 
         if (slot.card.cardData.cardType == Cards.TypeOfCard.Hero)
         {
@@ -167,13 +167,13 @@ public class CardVisual : MonoBehaviour
     /// </summary>
     private void PointerDown(Slot slot)
     {
-        float heroScaleTo = 1.45f;
-        float heroFromHand = 1.325f;
+        float handScaleTo = 1.45f;
+        float heroScaleTo = 1.325f;
         float cardScaleTo = 1.05f;
         // Branches are checked in order; once inHand is true, card type is ignored.
         if(!inHand && slot.card.cardData.cardType == Cards.TypeOfCard.Hero)
         {
-            transform.DOScale(heroFromHand, 0.15f).SetEase(Ease.OutBack);
+            transform.DOScale(heroScaleTo, 0.15f).SetEase(Ease.OutBack);
         }
         else if(!inHand && slot.card.cardData.cardType == Cards.TypeOfCard.Spell)
         {
@@ -185,7 +185,7 @@ public class CardVisual : MonoBehaviour
         }
         else if(inHand)
         {
-            transform.DOScale(heroScaleTo, 0.15f).SetEase(Ease.OutBack);
+            transform.DOScale(handScaleTo, 0.15f).SetEase(Ease.OutBack);
         }
         
     }
@@ -193,12 +193,12 @@ public class CardVisual : MonoBehaviour
     private void PointerUp(Slot slot)
     {
         // Hand cards go back to 1.35, the scale GetDrawn gives them.
-        float heroScaleTo = 1.35f;
-        float heroFromHand = 1.275f;
+        float handScaleTo = 1.35f;
+        float heroScaleTo = 1.275f;
         float cardScaleTo = 1f;
         if(!inHand && slot.card.cardData.cardType == Cards.TypeOfCard.Hero)
         {
-            transform.DOScale(heroFromHand, 0.15f).SetEase(Ease.OutBack);
+            transform.DOScale(heroScaleTo, 0.15f).SetEase(Ease.OutBack);
         }
         else if(!inHand && slot.card.cardData.cardType == Cards.TypeOfCard.Spell)
         {
@@ -210,7 +210,7 @@ public class CardVisual : MonoBehaviour
         }
         else if(inHand)
         {
-            transform.DOScale(heroScaleTo, 0.15f).SetEase(Ease.OutBack);
+            transform.DOScale(handScaleTo, 0.15f).SetEase(Ease.OutBack);
         }
         
     }

@@ -57,7 +57,7 @@ public class DiscardManager : MonoBehaviour
     public async void EndDiscarding()
     {
         // The source card flips locally and on the server before any discard is sent.
-        source.slot.cardVisual.CardSprite().FlipTest(source);
+        source.slot.cardVisual.CardSprite().FlipWhenPlayed(source);
 
         await NakamaServer.Instance.ServerRPC_FlipCard(source.cardData);
 

@@ -55,7 +55,7 @@ public class Hand : MonoBehaviour
     /// Shows an inspector button that calls SetDiscardingMode for testing in the editor.
     /// </summary>
     [ButtonField("SetDiscardingMode", "", 18f)]
-    [SerializeField] private EditorAttributes.Void t;
+    [SerializeField] private EditorAttributes.Void setDiscardingModeButton;
 
     private void Awake()
     {

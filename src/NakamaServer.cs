@@ -198,7 +198,7 @@ public class NakamaServer : MonoBehaviour
                 break;
             case OpCodes.FlipCard:
                 var card = Mirror(json.FromJson<CardData>());
-                card.slot.cardVisual.CardSprite().FlipTest(card);
+                card.slot.cardVisual.CardSprite().FlipWhenPlayed(card);
                 break;
             case OpCodes.SpawnChainEffect:
                 ChainManager.Instance.SpawnChainEffect(Mirror(json.FromJson<CardData>()));
@@ -228,7 +228,7 @@ public class NakamaServer : MonoBehaviour
                 Players.DestroyCard(json.FromJson<CardData>());
                 break;
             case OpCodes.CardTakeDamage:
-                Players.CardTakeDamge(json.FromJson<CardData>());
+                Players.CardTakeDamage(json.FromJson<CardData>());
                 break;
             case OpCodes.CardChangeSubText:
                 Players.CardChangeSubText(json.FromJson<CardChangeSubText>());

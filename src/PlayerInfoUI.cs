@@ -10,9 +10,9 @@ public class PlayerInfoUI : MonoBehaviour
     /// <summary>
     /// Shows the session's username and user id.
     /// </summary>
-    public void Display(ISession iSession)
+    public void Display(ISession session)
     {
-        playerNameText.text = iSession.Username;
-        idText.text = iSession.UserId;
+        playerNameText.text = session.Username;
+        idText.text = session.UserId;
     }
 }

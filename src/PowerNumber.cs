@@ -71,13 +71,13 @@ public class PowerNumber : MonoBehaviour
             if (value > 0) powerText.DOColor(positiveColor, 0.5f).OnComplete(() => powerText.DOColor(originalColor, 0.5f).OnComplete(() => flashes--));
             else powerText.DOColor(negativeColor, 0.5f).OnComplete(() => powerText.DOColor(originalColor, 0.5f).OnComplete(() => flashes--));
 
-            float individualIncreaseCoefficient = 0;
+            float elapsed = 0;
             // The lerp factor rises from 0 to 1 over two seconds and the start value moves each
             // frame, so the number eases out and lands exactly on the goal once the factor reaches
             // 1.
-            while (individualIncreaseCoefficient < 2) {
-                individualIncreaseCoefficient += Time.deltaTime;
-                startValue = Mathf.Lerp(startValue, goalNumber, individualIncreaseCoefficient / 2);
+            while (elapsed < 2) {
+                elapsed += Time.deltaTime;
+                startValue = Mathf.Lerp(startValue, goalNumber, elapsed / 2);
                 powerText.text = System.Convert.ToInt32(startValue).ToString();
                 yield return null;
             }

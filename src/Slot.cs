@@ -87,8 +87,8 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
             return;
         }
 
-        CardHolderManager.Instance.playerHand.OnDragCard += SlotManager_OnDragCard;
-        CardHolderManager.Instance.playerHand.OnNoLongerDragCard += SlotManager_OnEndDragCard;
+        CardHolderManager.Instance.playerHand.OnDragCard += PlayerHand_OnDragCard;
+        CardHolderManager.Instance.playerHand.OnNoLongerDragCard += PlayerHand_OnNoLongerDragCard;
     }
 
     private void InitCardVisual()
@@ -136,12 +136,12 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
     /// Each card turns off its own raycast target while another card is being dragged. This keeps
     /// the drop raycast from hitting the cards left in the hand.
     /// </summary>
-    private void SlotManager_OnDragCard(object sender, System.EventArgs eventArgs) //disables raycast on the cards that are not being dragged
+    private void PlayerHand_OnDragCard(object sender, System.EventArgs eventArgs) //disables raycast on the cards that are not being dragged
     {
         if (isDragging) { return; }
         image.raycastTarget = false;
     }
-    private void SlotManager_OnEndDragCard(object sender, System.EventArgs eventArgs)
+    private void PlayerHand_OnNoLongerDragCard(object sender, System.EventArgs eventArgs)
     {
         image.raycastTarget = true;
     }
@@ -324,7 +324,7 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
             yield return new WaitForSeconds(.15f);
 
             // The card is flipped 0.15 seconds into the animation.
-            cardVisual.CardSprite().FlipTest(card);
+            cardVisual.CardSprite().FlipWhenPlayed(card);
 
             yield return new WaitForSeconds(.85f); //wait before moving to field
             yield return new WaitForSeconds(.5f); //wait before moving to field

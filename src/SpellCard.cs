@@ -87,7 +87,7 @@ public abstract class SpellCard : Card
                     break;
                 case SpellType.Special:
                     Timer.Instance.StopTimer();
-                    slot.cardVisual.CardSprite().FlipTest(this);
+                    slot.cardVisual.CardSprite().FlipWhenPlayed(this);
 
                     if (!(this is ITarget))
                         TurnManager.Instance.PassTurnAutomatically();
@@ -186,7 +186,7 @@ public abstract class SpellCard : Card
         {
             // Any spell that is not Burst or Special is flipped on tap, but only Setup goes on to
             // activate.
-            slot.cardVisual.CardSprite().FlipTest(this);
+            slot.cardVisual.CardSprite().FlipWhenPlayed(this);
 
             if (cardData.spellType == SpellType.Setup)
             {
