@@ -202,7 +202,7 @@ public class CardManager : MonoBehaviour
     /// </summary>
     public async void DrawAtFirstRound_Player()
     {
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < cardSpawnedAtFirstRound; i++)
         {
             SpawnCard_Player();
             DrawCard_Player();
@@ -212,7 +212,7 @@ public class CardManager : MonoBehaviour
 
     public async void DrawAtFirstRound_Opponent()
     {
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < cardSpawnedAtFirstRound; i++)
         {
             SpawnCard_Opponent();
             DrawCard_Opponent();
