@@ -133,11 +133,11 @@ public class CardSprite : MonoBehaviour
 
                 // Number card pictures are found by first trait and power, e.g. trait Fire with
                 // power 3 gives "Number_Cards/Fire_3".
-                string formattedNameCardName = "Number_Cards/" + targetCardTrait + "_";
+                string pathPrefix = "Number_Cards/" + targetCardTrait + "_";
 
                 int targetCardPower = cardVisual.Slot().card.GetCardData().power;
 
-                pathName = formattedNameCardName + targetCardPower.ToString();
+                pathName = pathPrefix + targetCardPower.ToString();
 
                 break;
 
