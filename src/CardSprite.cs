@@ -151,8 +151,8 @@ public class CardSprite : MonoBehaviour
         // Kinds without a case leave pathName empty.
         cardSprite.sprite = Resources.Load<Sprite>(pathName);
         subText.text = "";
-        // Glow goes one below the card's order, as ChangeSortingOrder puts it.
-        glow.GetComponent<SortingGroup>().sortingOrder = sortingGroup.sortingOrder - 1;
+        // Keeps the card's order and puts the glow one below it.
+        ChangeSortingOrder(sortingGroup.sortingOrder);
     }
 
 
